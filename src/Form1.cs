@@ -43,6 +43,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
         private void button1_Click(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
+            save_year_table_hml2_f(textBox1.Text);
         }
         //################################################################
         //연간시간표  : 연간시간표 출력  <==== HTML =================(201,1000)

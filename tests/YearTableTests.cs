@@ -16,7 +16,8 @@ using Helper = dravalio.schoolmaster.g_siilsu_get.Form1;
 
 namespace hf_save_yeartable.Tests
 {
-    // A temporary copy of data/ as the working directory, its .mdb made from the .sql and the given SQL by sqlite3.
+    // A temporary copy of data/ (no .mdb, no saved document) as the working directory, its .mdb made from the .sql
+    // and the given SQL by sqlite3.
     class Sample
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -26,7 +27,7 @@ namespace hf_save_yeartable.Tests
             string data = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(data, "data", "sm_md.sql"))) { data = Path.GetDirectoryName(data); }
             data = Path.Combine(data, "data");
-            foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".mdb")))
+            foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".mdb") && !f.EndsWith(".hwp")))
             {
                 string to = Path.Combine(dir, file.Substring(data.Length + 1));
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
@@ -100,6 +101,22 @@ namespace hf_save_yeartable.Tests
             Assert.StartsWith("총 계 84 (204): 국어 17 (41), 사회 8 (20),", second[4][0]);
             Assert.Contains("한빛초등학교 3-1 담임 김하늘 (인)", doc.InnerText);
             Assert.DoesNotContain("토요방과후", doc.InnerText);
+        }
+
+        [Fact]
+        public void Window_builds_the_typed_grade()
+        {
+            Sample sample = new Sample();
+            using (Form1 form = new Form1())
+            {
+                form.Show();
+                form.Controls["textBox1"].Text = "3";
+                try { ((Button)form.Controls["button1"]).PerformClick(); }
+                catch (Win32Exception) { }
+            }
+            string[][] second = Sample.Rows(sample.Saved(), 1);
+            Assert.Equal(new[] { "23", "24", "25" }, Weeks(second));
+            Assert.StartsWith("총 계 84 (204): 국어 17 (41), 사회 8 (20),", second[4][0]);
         }
     }
 }
