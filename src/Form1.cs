@@ -981,6 +981,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
 
             mf_temo.Remove(0, mf_temo.Length);//StringBuilder 를 지움
             mf_temo.Append(month_date);
+            emptyday = 0;
+            emptycount = 0;
             query = "Select aday From year_table Where aweekt = ? order by ano";
             comm = new OleDbCommand(query, conn2);
             comm.Parameters.AddWithValue("?", h2up[0]);
@@ -996,8 +998,6 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             comm = new OleDbCommand(query, conn2);
             comm.Parameters.AddWithValue("?", h2up[0]);
             reader = comm.ExecuteReader();
-            emptyday = 0;
-            emptycount = 0;
 
             //++++++++++++++++++++++++++++++++
             //수업 넣기

@@ -118,5 +118,15 @@ namespace hf_save_yeartable.Tests
             Assert.Equal(new[] { "23", "24", "25" }, Weeks(second));
             Assert.StartsWith("총 계 84 (204): 국어 17 (41), 사회 8 (20),", second[4][0]);
         }
+
+        [Fact]
+        public void Second_term_starting_on_Saturday_greys_the_weekdays_before_it()
+        {
+            string[][] second = Sample.Rows(new Sample(
+                "UPDATE time_table SET st2 = 2200; INSERT INTO year_table VALUES (2251, 22, '토', '1', '', '9');",
+                "INSERT INTO yptwo VALUES (22, '8.29');").Build("3"), 1);
+            Assert.Equal("22", second[1][0]);
+            Assert.Equal(Enumerable.Repeat("▒", 30), second[1].Skip(3).Take(30));
+        }
     }
 }
