@@ -128,5 +128,78 @@ namespace hf_save_yeartable.Tests
             Assert.Equal("22", second[1][0]);
             Assert.Equal(Enumerable.Repeat("▒", 30), second[1].Skip(3).Take(30));
         }
+
+        [Theory]
+        // Saturday lessons at periods 1-4 select 6_4; weekday lessons at period 7 select 7_0
+        [InlineData("INSERT INTO year_table SELECT ano + 50, aweekt, '토', achasi, '음', '1' FROM year_table WHERE aday = '월' AND achasi < '5';", 34, "38")]
+        [InlineData("INSERT INTO year_table SELECT ano + 1, aweekt, aday, '7', '음', '1' FROM year_table WHERE achasi = '6';", 35, "39")]
+        public void Lessons_select_the_layout(string lessons, int slots, string colSpan)
+        {
+            XmlDocument doc = new Sample(lessons).Build("3");
+            string[] week = Sample.Rows(doc, 0)[2];
+            Assert.Equal(3 + slots + 1, week.Length);
+            Assert.Equal("음", week[3 + slots - 1]);
+            Assert.Equal(2, doc.SelectNodes("//CELL[@ColSpan='" + colSpan + "']").Count);
+        }
+
+        [Theory]
+        [InlineData("1", "3.2(월) 입학식", "총 계 56: 국어 24, 수학 20, 바른생활 0, 슬기로운생활 0, 즐거운생활 0, 창체 12")]
+        [InlineData("5", "", "총 계 120: 국어 24, 사회 12, 도덕 4, 수학 20, 과학 12, 실과 0, 체육 12, 음악 8, 미술 8, 영어 8, 창체 12")]
+        public void Grade_selects_its_events_and_subject_summary(string grade, string week1, string summary)
+        {
+            string[][] first = Sample.Rows(new Sample().Build(grade), 0);
+            Assert.Equal(week1, first[1].Last());
+            // one text on following days joins as start-end; another text starts a new line
+            Assert.Equal("3.10(화)-11(수) 현장체험학습/3.13(금) 학부모총회", first[2].Last());
+            Assert.Equal(summary, first[5][0]);
+        }
+
+        [Fact]
+        public void Settings_chang_st2week_and_toyoil()
+        {
+            Sample sample = new Sample("UPDATE year_table SET asubj = '자' WHERE asubj = '창';");
+            sample.Set("printhml.ini", "chang", "1");
+            sample.Set("sett.ini", "st2week", "1");
+            sample.Set("sett.ini", "toyoil", "1");
+            XmlDocument doc = sample.Build("3");
+            string[][] first = Sample.Rows(doc, 0);
+            Assert.Equal("창", first[1][3 + 5]);
+            Assert.Equal(new[] { "1", "2", "3" }, Weeks(Sample.Rows(doc, 1)));
+            Assert.Equal("3.21(토) 토요방과후", first[3].Last());
+        }
+
+        [Fact]
+        public void Bangno_numbers_only_the_weeks_with_school_days()
+        {
+            Sample sample = new Sample("UPDATE year_table SET ailsu = '9' WHERE aweekt = 3;");
+            sample.Set("sett.ini", "bangno", "1");
+            XmlDocument doc = sample.Build("3");
+            Assert.Equal(new[] { "1", "2", "", "3" }, Weeks(Sample.Rows(doc, 0)));
+            Assert.Equal(new[] { "4", "5", "6" }, Weeks(Sample.Rows(doc, 1)));
+        }
+
+        [Fact]
+        public void GetIni_matches_names_without_case_and_gives_empty_when_missing()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "[Set]\n TOYOIL = 1 \n[other]\nbangno=2\n");
+            Assert.Equal("1", IniControl.getIni(file, "set", "toyoil"));
+            Assert.Equal("", IniControl.getIni(file, "set", "bangno"));
+            Assert.Equal("", IniControl.getIni(file, "none", "toyoil"));
+            Assert.Equal("", IniControl.getIni(file + ".none", "set", "toyoil"));
+        }
+
+        [Fact]
+        public void Helper_escapes_remarks_and_counts_wrapped_lines()
+        {
+            Helper gsf = new Helper(1);
+            Assert.Equal("<P ParaShape=\"11\"><TEXT CharShape=\"8\"><CHAR>A &amp; B &lt;1&gt;</CHAR></TEXT></P>"
+                + "<P ParaShape=\"11\"><TEXT CharShape=\"8\"><CHAR>C</CHAR></TEXT></P>", gsf.get_tag2("8", "11", "A & B <1>\r\nC"));
+            using (Font font = new Font("굴림", 7))
+            {
+                Assert.Equal(1, gsf.get_boxlines("", 130, font));
+                Assert.True(gsf.get_boxlines("a school trip to the museum and the park by the river", 130, font) > 1);
+            }
+        }
     }
 }
