@@ -190,8 +190,9 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             {
                 // Without a period-8 Saturday lesson, Saturday lessons at periods 5–7 give a
                 // 7-period Saturday, or 8 if weekdays already have 8. Failing that, any lesson at
-                // periods 1–4 gives a 4-period Saturday. With none, availsunday stays 0 and
-                // Saturday stays out of the grid.
+                // periods 1–4 gives a 4-period Saturday, or the 7-7 grid if weekdays have 7, as
+                // there is no 7-4 layout. With none, availsunday stays 0 and Saturday stays out of
+                // the grid.
                 query = "Select count(ano) From year_table " +
                     "Where ailsu in ('1', '4', '5', '71') and achasi in ('5', '6', '7') and aday = '토'"
                     + " and asubj <> '' and asubj is not null";
@@ -211,7 +212,10 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     int intemp2;
                     intemp2 = (int)comm.ExecuteScalar();
                     if (intemp2 > 0)
-                    { availsunday = 4; }
+                    {
+                        availsunday = 4;
+                        if (availyoil == 7) { availsunday = 7; }
+                    }
                 }
             }
             // ilsu_loow stays on the 6_0 prefix while filepath follows the layout. The subject
@@ -365,6 +369,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             // st2 splits year_table by ano. First-term lessons lie below it and second-term
             // lessons at or above it.
             string st2yearnum = int.Parse(reader[0].ToString()).ToString();
+            reader.Close();
 
             //DB 끝
             Font temp10 = new Font("굴림", 7);
@@ -388,9 +393,9 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 // The events of one week are joined into lines. Consecutive rows with the same
                 // nayoung form one group, written as start(day)-end(day) followed by the text. A
                 // different nayoung flushes the group with a trailing \r\n. A row with an empty
-                // shmd returns to the レ state, so the next row opens a fresh group. Example:
-                // 3.2(월) and 3.4(수) with text A, then 3.5(목) with B, give "3.2(월)-4(수) A" and
-                // "3.5(목) B" on two lines.
+                // shmd flushes it too and returns to the レ state, so the next row opens a fresh
+                // group. Example: 3.2(월) and 3.4(수) with text A, then 3.5(목) with B, give
+                // "3.2(월)-4(수) A" and "3.5(목) B" on two lines.
                 query = "Select shmd, yuil, nayoung From huhangsa" +
                     " where huno < " + STratDay + " and huweek = ? and " + dbyear + " = '1'"+toyoil
                     + " order by huno";
@@ -401,6 +406,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 {
                     if (reader[0].ToString() == "" || reader[0].ToString()==null)
                     {//휴일
+                        if (tptq1 != "レ") { tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp + "\r\n"; }
                         tptq1 = "レ"; tptq2 = ""; last_ilsi_temp = "レ";
                     }
                     else
@@ -474,6 +480,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 {
                     if (reader[0].ToString() == "" || reader[0].ToString() == null)
                     {//휴일
+                        if (tptq1 != "レ") { tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp + "\r\n"; }
                         tptq1 = "レ"; tptq2 = ""; last_ilsi_temp = "レ";
                     }
                     else
@@ -665,11 +672,13 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             // a file.
             if (h1heukeup.Count < 1)
             {
+                conn2.Close();
                 MessageBox.Show("1학기에 해당되는 주가 편성되지 않았습니다. 학사일정을 올바르게 설정해주세요.");
                 return;
             }
             else if (h2heukeup.Count < 1)
             {
+                conn2.Close();
                 MessageBox.Show("2학기에 해당되는 주가 편성되지 않았습니다. 학사일정을 올바르게 설정해주세요.");
                 return;
             }
@@ -714,12 +723,12 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             comm = new OleDbCommand(query, conn2);
             comm.Parameters.AddWithValue("?", h1up[0]);
             reader = comm.ExecuteReader();
-            reader.Read();
-            if (reader[0].ToString() == "토")
+            if (reader.Read() && reader[0].ToString() == "토")
             {
                 gsf.set_firstday("토", ref emptyday, availyoil);
                 emptycount = emptyday;
             }
+            reader.Close();
             query = "Select asubj, ailsu, aday From year_table Where aweekt = ?"
             + "  and aday <> '" + cutday_siheom + "' and achasi < '" + char_temoksu + "' and ano < " + st2yearnum + " order by ano";
             comm = new OleDbCommand(query, conn2);
@@ -987,12 +996,12 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             comm = new OleDbCommand(query, conn2);
             comm.Parameters.AddWithValue("?", h2up[0]);
             reader = comm.ExecuteReader();
-            reader.Read();
-            if (reader[0].ToString() == "토")
+            if (reader.Read() && reader[0].ToString() == "토")
             {
                 gsf.set_firstday("토", ref emptyday, availyoil);
                 emptycount = emptyday;
             }
+            reader.Close();
             query = "Select asubj, ailsu, aday From year_table Where aweekt = ?"
                 + "  and aday <> '" + cutday_siheom + "' and achasi < '" + char_temoksu + "' and ano >= " + st2yearnum + " order by ano";
             comm = new OleDbCommand(query, conn2);

@@ -129,17 +129,27 @@ namespace hf_save_yeartable.Tests
             Assert.Equal(Enumerable.Repeat("▒", 30), second[1].Skip(3).Take(30));
         }
 
+        const string Saturday = "INSERT INTO year_table SELECT ano + 50, aweekt, '토', achasi, '음', '1' FROM year_table WHERE aday = '월' AND achasi < '5';";
+        const string Period7 = "INSERT INTO year_table SELECT ano + 1, aweekt, aday, '7', '음', '1' FROM year_table WHERE achasi = '6';";
+
         [Theory]
-        // Saturday lessons at periods 1-4 select 6_4; weekday lessons at period 7 select 7_0
-        [InlineData("INSERT INTO year_table SELECT ano + 50, aweekt, '토', achasi, '음', '1' FROM year_table WHERE aday = '월' AND achasi < '5';", 34, "38")]
-        [InlineData("INSERT INTO year_table SELECT ano + 1, aweekt, aday, '7', '음', '1' FROM year_table WHERE achasi = '6';", 35, "39")]
-        public void Lessons_select_the_layout(string lessons, int slots, string colSpan)
+        // Saturday lessons at periods 1-4 select 6_4; weekday lessons at period 7 select 7_0; both together, 7_7
+        [InlineData(Saturday, 34, 34, "38")]
+        [InlineData(Period7, 35, 35, "39")]
+        [InlineData(Period7 + Saturday, 42, 39, "46")]
+        public void Lessons_select_the_layout(string lessons, int slots, int lastLesson, string colSpan)
         {
             XmlDocument doc = new Sample(lessons).Build("3");
             string[] week = Sample.Rows(doc, 0)[2];
             Assert.Equal(3 + slots + 1, week.Length);
-            Assert.Equal("음", week[3 + slots - 1]);
+            Assert.Equal("음", week[3 + lastLesson - 1]);
             Assert.Equal(2, doc.SelectNodes("//CELL[@ColSpan='" + colSpan + "']").Count);
+        }
+
+        [Fact]
+        public void Term_whose_first_week_has_no_lessons_is_still_built()
+        {
+            Assert.Equal(new[] { "23", "24", "25" }, Weeks(Sample.Rows(new Sample("DELETE FROM year_table WHERE aweekt = 23;").Build("3"), 1)));
         }
 
         [Theory]
@@ -147,9 +157,9 @@ namespace hf_save_yeartable.Tests
         [InlineData("5", "", "총 계 120: 국어 24, 사회 12, 도덕 4, 수학 20, 과학 12, 실과 0, 체육 12, 음악 8, 미술 8, 영어 8, 창체 12")]
         public void Grade_selects_its_events_and_subject_summary(string grade, string week1, string summary)
         {
-            string[][] first = Sample.Rows(new Sample().Build(grade), 0);
+            string[][] first = Sample.Rows(new Sample("", "INSERT INTO huhangsa VALUES (20260314, 2, '', '토', '', '1', '1', '1', '1', '1', '1', '1');").Build(grade), 0);
             Assert.Equal(week1, first[1].Last());
-            // one text on following days joins as start-end; another text starts a new line
+            // one text on following days joins as start-end; another text starts a new line; a row without a date keeps both
             Assert.Equal("3.10(화)-11(수) 현장체험학습/3.13(금) 학부모총회", first[2].Last());
             Assert.Equal(summary, first[5][0]);
         }

@@ -68,13 +68,23 @@ namespace System.Data.OleDb
     {
         readonly SqliteDataReader sqlite;
 
+        bool row;
+
         internal OleDbDataReader(SqliteDataReader reader) { sqlite = reader; }
 
-        public bool Read() { return sqlite.Read(); }
+        public bool Read() { return row = sqlite.Read(); }
 
         public void Close() { sqlite.Close(); }
 
-        public object this[int i] { get { return sqlite.GetValue(i); } }
+        // Jet has no value to give without a current row; SQLite would give DBNull.
+        public object this[int i]
+        {
+            get
+            {
+                if (!row) { throw new InvalidOperationException("No data exists for the row/column."); }
+                return sqlite.GetValue(i);
+            }
+        }
 
         public int GetInt32(int i) { return sqlite.GetInt32(i); }
     }
