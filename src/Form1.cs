@@ -385,10 +385,10 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 int curcount = (int)comm.ExecuteScalar();
                 h1heukeup.Add(curcount.ToString());
 
-                String last_ilsi_temp = "";
-                String tptq1 = "レ";
-                String tptq2 = "";
-                String tptq3 = "";
+                String ilsi_text = "";
+                String ilsi_start = "レ";
+                String ilsi_end = "";
+                String ilsi_lines = "";
 
                 // The events of one week are joined into lines. Consecutive rows with the same
                 // nayoung form one group, written as start(day)-end(day) followed by the text. A
@@ -406,45 +406,45 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 {
                     if (reader[0].ToString() == "" || reader[0].ToString()==null)
                     {//휴일
-                        if (tptq1 != "レ") { tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp + "\r\n"; }
-                        tptq1 = "レ"; tptq2 = ""; last_ilsi_temp = "レ";
+                        if (ilsi_start != "レ") { ilsi_lines = ilsi_lines + ilsi_start + ilsi_end + " " + ilsi_text + "\r\n"; }
+                        ilsi_start = "レ"; ilsi_end = ""; ilsi_text = "レ";
                     }
                     else
                     {//일시만 있는 경우
-                        if (tptq1 == "レ")
+                        if (ilsi_start == "レ")
                         {
 
-                            tptq1 = reader[0].ToString() + "(" + reader[1].ToString() + ")";
-                            tptq2 = "";
-                            last_ilsi_temp = reader[2].ToString();
+                            ilsi_start = reader[0].ToString() + "(" + reader[1].ToString() + ")";
+                            ilsi_end = "";
+                            ilsi_text = reader[2].ToString();
                         }
                         else
                         {
-                            if (last_ilsi_temp != reader[2].ToString())
+                            if (ilsi_text != reader[2].ToString())
                             {//전자일시와 다르면
-                                tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp + "\r\n";
-                                tptq1 = reader[0].ToString() + "(" + reader[1].ToString() + ")";
-                                tptq2 = "";
-                                last_ilsi_temp = reader[2].ToString();
+                                ilsi_lines = ilsi_lines + ilsi_start + ilsi_end + " " + ilsi_text + "\r\n";
+                                ilsi_start = reader[0].ToString() + "(" + reader[1].ToString() + ")";
+                                ilsi_end = "";
+                                ilsi_text = reader[2].ToString();
                             }
                             else
                             {
                                 // Only the part after the first '.' of shmd is kept for the range
                                 // end, so shmd must contain a dot. Each later row of the same
                                 // group overwrites the end, leaving the last one.
-                                tptq2 = "-" + reader[0].ToString().Split('.')[1] + "(" + reader[1].ToString() + ")";
+                                ilsi_end = "-" + reader[0].ToString().Split('.')[1] + "(" + reader[1].ToString() + ")";
                             }
                         }
                     }
                 }
                 reader.Close();
                 // This flushes the group still open after the last row. A week with no events
-                // keeps tptq3 empty.
-                if (tptq1 != "レ")
+                // keeps ilsi_lines empty.
+                if (ilsi_start != "レ")
                 {
-                    tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp;
+                    ilsi_lines = ilsi_lines + ilsi_start + ilsi_end + " " + ilsi_text;
                 }
-                String last_ilsi = tptq3.TrimEnd();
+                String last_ilsi = ilsi_lines.TrimEnd();
                 h1b.Add(last_ilsi);
                 
                 int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, temp10);
@@ -466,10 +466,10 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 int curcount = (int)comm.ExecuteScalar();
                 h2heukeup.Add(curcount.ToString());
 
-                String last_ilsi_temp = "";
-                String tptq1 = "レ";
-                String tptq2 = "";
-                String tptq3 = "";
+                String ilsi_text = "";
+                String ilsi_start = "レ";
+                String ilsi_end = "";
+                String ilsi_lines = "";
 
                 query = "Select shmd, yuil, nayoung From huhangsa" +
                     " where huno >= " + STratDay + " and huweek = ? and " + dbyear + " = '1'" + toyoil + " order by huno";
@@ -480,40 +480,40 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 {
                     if (reader[0].ToString() == "" || reader[0].ToString() == null)
                     {//휴일
-                        if (tptq1 != "レ") { tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp + "\r\n"; }
-                        tptq1 = "レ"; tptq2 = ""; last_ilsi_temp = "レ";
+                        if (ilsi_start != "レ") { ilsi_lines = ilsi_lines + ilsi_start + ilsi_end + " " + ilsi_text + "\r\n"; }
+                        ilsi_start = "レ"; ilsi_end = ""; ilsi_text = "レ";
                     }
                     else
                     {//일시만 있는 경우
-                        if (tptq1 == "レ")
+                        if (ilsi_start == "レ")
                         {
 
-                            tptq1 = reader[0].ToString() + "(" + reader[1].ToString() + ")";
-                            tptq2 = "";
-                            last_ilsi_temp = reader[2].ToString();
+                            ilsi_start = reader[0].ToString() + "(" + reader[1].ToString() + ")";
+                            ilsi_end = "";
+                            ilsi_text = reader[2].ToString();
                         }
                         else
                         {
-                            if (last_ilsi_temp != reader[2].ToString())
+                            if (ilsi_text != reader[2].ToString())
                             {//전자일시와 다르면
-                                tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp + "\r\n";
-                                tptq1 = reader[0].ToString() + "(" + reader[1].ToString() + ")";
-                                tptq2 = "";
-                                last_ilsi_temp = reader[2].ToString();
+                                ilsi_lines = ilsi_lines + ilsi_start + ilsi_end + " " + ilsi_text + "\r\n";
+                                ilsi_start = reader[0].ToString() + "(" + reader[1].ToString() + ")";
+                                ilsi_end = "";
+                                ilsi_text = reader[2].ToString();
                             }
                             else
                             {
-                                tptq2 = "-" + reader[0].ToString().Split('.')[1] + "(" + reader[1].ToString() + ")";
+                                ilsi_end = "-" + reader[0].ToString().Split('.')[1] + "(" + reader[1].ToString() + ")";
                             }
                         }
                     }
                 }
                 reader.Close();
-                if (tptq1 != "レ")
+                if (ilsi_start != "レ")
                 {
-                    tptq3 = "" + tptq3 + tptq1 + tptq2 + " " + last_ilsi_temp;
+                    ilsi_lines = ilsi_lines + ilsi_start + ilsi_end + " " + ilsi_text;
                 }
-                String last_ilsi = tptq3.TrimEnd();
+                String last_ilsi = ilsi_lines.TrimEnd();
                 h2b.Add(last_ilsi);
                 
                 int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, temp10);
