@@ -97,9 +97,9 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             if (IniControl.getIni(".\\sett.ini", "set", "toyoil") != "1")
             { toyoil = " and huha <> '7'"; }
 
-            bool zero2a = true;
+            bool st2week = true;
             if (IniControl.getIni(".\\sett.ini", "set", "st2week") != "1")
-            { zero2a = false; }
+            { st2week = false; }
 
             OleDbConnection conn = new OleDbConnection(ConStr2);
             conn.Open();
@@ -121,24 +121,24 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             // one less than the first pw, so pw 23, 24 and 25 show as 1, 2 and 3. This read needs
             // yptwo to have at least one row and pw readable as Int32.
             int startishu = 0;
-            if (zero2a)
+            if (st2week)
             {
-                OleDbDataReader xyzdr = comm.ExecuteReader();
-                xyzdr.Read();
-                startishu = xyzdr.GetInt32(0) - 1;
-                xyzdr.Close();
+                OleDbDataReader firstreader = comm.ExecuteReader();
+                firstreader.Read();
+                startishu = firstreader.GetInt32(0) - 1;
+                firstreader.Close();
             }
             
             reader = comm.ExecuteReader();
             while (reader.Read())
             {
-                int aaoo = reader.GetInt32(0) - startishu;
-                h2downgubun.Add(aaoo.ToString());
+                int shownweek = reader.GetInt32(0) - startishu;
+                h2downgubun.Add(shownweek.ToString());
                 h2up.Add(reader[0].ToString());
                 h2heukegubun.Add(reader[1].ToString());
             }
             reader.Close();
-            if (zero2a)
+            if (st2week)
             {
                 // h2down only drives the displayed week number. h2up keeps the stored pw and is
                 // the key for every query.
@@ -357,7 +357,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             reader.Read();
             // baseno splits huhangsa by huno. First-term events lie below it and second-term
             // events at or above it. int.Parse drops leading zeros and throws on non-numeric text.
-            string STratDay = int.Parse(reader[0].ToString()).ToString();
+            string StartDay = int.Parse(reader[0].ToString()).ToString();
             reader.Close();
 
 
@@ -372,7 +372,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             reader.Close();
 
             //DB 끝
-            Font temp10 = new Font("굴림", 7);
+            Font boxfont = new Font("굴림", 7);
             for (int tek = 0; tek < h1up.Count; tek++)
             {
                 // Counts the week's period-1 rows with ailsu 1, 4, 5, 6 or 71, excluding
@@ -397,7 +397,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 // group. Example: 3.2(월) and 3.4(수) with text A, then 3.5(목) with B, give
                 // "3.2(월)-4(수) A" and "3.5(목) B" on two lines.
                 query = "Select shmd, yuil, nayoung From huhangsa" +
-                    " where huno < " + STratDay + " and huweek = ? and " + dbyear + " = '1'"+toyoil
+                    " where huno < " + StartDay + " and huweek = ? and " + dbyear + " = '1'"+toyoil
                     + " order by huno";
                 comm = new OleDbCommand(query, conn);
                 comm.Parameters.AddWithValue("?", h1up[tek]);
@@ -447,7 +447,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 String last_ilsi = ilsi_lines.TrimEnd();
                 h1b.Add(last_ilsi);
                 
-                int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, temp10);
+                int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, boxfont);
                 h1resize.Add(ilsilines);
                 
                 // Row height comes from the number of wrapped lines at width 130 in the 7-point
@@ -472,7 +472,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 String ilsi_lines = "";
 
                 query = "Select shmd, yuil, nayoung From huhangsa" +
-                    " where huno >= " + STratDay + " and huweek = ? and " + dbyear + " = '1'" + toyoil + " order by huno";
+                    " where huno >= " + StartDay + " and huweek = ? and " + dbyear + " = '1'" + toyoil + " order by huno";
                 comm = new OleDbCommand(query, conn);
                 comm.Parameters.AddWithValue("?", h2up[tek2]);
                 reader = comm.ExecuteReader();
@@ -516,13 +516,13 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 String last_ilsi = ilsi_lines.TrimEnd();
                 h2b.Add(last_ilsi);
                 
-                int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, temp10);
+                int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, boxfont);
                 h2resize.Add(ilsilines);
                 
                 if (ilsilines == 1) { resh2line.Add(800); resh2sum += 800; }
                 else { resh2line.Add((ilsilines * 700) + 300); resh2sum += (ilsilines * 700) + 300; }
             }
-            temp10.Dispose();
+            boxfont.Dispose();
             // The sm_md connection closes here; every later query goes through conn2 to
             // year_table.mdb.
             conn.Close();
@@ -532,7 +532,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             int emptyline2 = 57930 - resh2sum;
 
             //해상도 늘리기
-            List<int> resresres = new List<int>();
+            List<int> levels = new List<int>();
             // Row heights are grown in levels. The distinct heights are collected and sorted
             // ascending. Then every row at the lowest level is raised to the next level while the
             // leftover space allows. Raised rows join that level, so the next pass moves them too.
@@ -540,20 +540,20 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             // = 1800, so they become 1700 and 200 remains.
             for (int r = 0; r < resh1line.Count; r++)
             {
-                if (!resresres.Contains(resh1line[r]))
+                if (!levels.Contains(resh1line[r]))
                 {
-                    resresres.Add(resh1line[r]);
+                    levels.Add(resh1line[r]);
                 }
             }
-            resresres.Sort();
+            levels.Sort();
             bool normal = true;
-            for (int rx = 0; rx < resresres.Count - 1; rx++)
+            for (int rx = 0; rx < levels.Count - 1; rx++)
             {
-                int resize = resresres[rx + 1] - resresres[rx];
+                int resize = levels[rx + 1] - levels[rx];
                 int count = 0;
                 for (int r2 = 0; r2 < resh1line.Count; r2++)
                 {
-                    if (resh1line[r2] == resresres[rx])
+                    if (resh1line[r2] == levels[rx])
                     { count++; } // 변경할 행의 수 파악
                 }
                 // If lifting every row at this level costs more than what is left, the leftover is
@@ -564,7 +564,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 {//감소해야할 줄 바꾸려는 줄 수 보다 적거나 같으면  변경하기
                     for (int r3 = 0; r3 < resh1line.Count; r3++)
                     {
-                        if (resh1line[r3] == resresres[rx])
+                        if (resh1line[r3] == levels[rx])
                         {
                             if ((emptyline1 - resize)>-1) //남은 공간이 -1보다 크냐
                             {
@@ -581,7 +581,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     int perline = emptyline1 / count;
                     for (int r3 = 0; r3 < resh1line.Count; r3++)
                     {
-                        if (resh1line[r3] == resresres[rx])
+                        if (resh1line[r3] == levels[rx])
                         {
                             resh1line[r3] += perline;
                             
@@ -595,30 +595,30 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 if (!normal) { break; }
             }
 
-            resresres.Clear();
+            levels.Clear();
             for (int r = 0; r < resh2line.Count; r++)
             {
-                if (!resresres.Contains(resh2line[r]))
+                if (!levels.Contains(resh2line[r]))
                 {
-                    resresres.Add(resh2line[r]);
+                    levels.Add(resh2line[r]);
                 }
             }
-            resresres.Sort();
+            levels.Sort();
             normal = true;
-            for (int rx = 0; rx < resresres.Count - 1; rx++)
+            for (int rx = 0; rx < levels.Count - 1; rx++)
             {
-                int resize = resresres[rx + 1] - resresres[rx];
+                int resize = levels[rx + 1] - levels[rx];
                 int count = 0;
                 for (int r2 = 0; r2 < resh2line.Count; r2++)
                 {
-                    if (resh2line[r2] == resresres[rx])
+                    if (resh2line[r2] == levels[rx])
                     { count++; } // 변경할 행의 수 파악
                 }
                 if (((count*resize) <= emptyline2))
                 {//감소해야할 줄 바꾸려는 줄 수 보다 적거나 같으면  변경하기
                     for (int r3 = 0; r3 < resh2line.Count; r3++)
                     {
-                        if (resh2line[r3] == resresres[rx])
+                        if (resh2line[r3] == levels[rx])
                         {
                             if ((emptyline2 - resize)>-1) //남은 공간이 -1보다 크냐
                             {
@@ -635,7 +635,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     int perline = emptyline2 / count;
                     for (int r3 = 0; r3 < resh2line.Count; r3++)
                     {
-                        if (resh2line[r3] == resresres[rx])
+                        if (resh2line[r3] == levels[rx])
                         {
                             resh2line[r3] += perline;
                             
@@ -744,10 +744,10 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     gsf.set_firstday(reader[2].ToString(), ref emptyday, availyoil);
                     emptycount = emptyday;
                 }
-                String ilsu__2booncheck = reader[1].ToString();
+                String ilsu_check = reader[1].ToString();
                 // ailsu 9 and 19 leave their slot blank but still use up a position, so later
                 // lessons keep their columns.
-                if (ilsu__2booncheck != "9" && ilsu__2booncheck != "19")
+                if (ilsu_check != "9" && ilsu_check != "19")
                 {
                     if (changche == "1")
                     {
@@ -767,8 +767,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 // A day with any lesson whose ailsu is not 1, 4, 5 or 11 is recorded once. Such
                 // days get the marker values 27–29 in the first row and 30–32 in later rows,
                 // instead of 21–23 and 24–26.
-                if (!(ilsu__2booncheck == "1" || ilsu__2booncheck == "4" ||
-                    ilsu__2booncheck == "5" || ilsu__2booncheck == "11") && !ilsu_list.Contains(reader[2].ToString()))
+                if (!(ilsu_check == "1" || ilsu_check == "4" ||
+                    ilsu_check == "5" || ilsu_check == "11") && !ilsu_list.Contains(reader[2].ToString()))
                 {
                     ilsu_list.Add(reader[2].ToString());
                 }
@@ -835,8 +835,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 emptyday = 0;
                 while (reader.Read())
                 {
-                    String ilsu__2booncheck = reader[1].ToString();
-                    if (ilsu__2booncheck != "9" && ilsu__2booncheck != "19")
+                    String ilsu_check = reader[1].ToString();
+                    if (ilsu_check != "9" && ilsu_check != "19")
                     {
                         if (changche == "1")
                         {
@@ -853,8 +853,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     }
                     emptyday++;
 
-                    if (!(ilsu__2booncheck == "1" || ilsu__2booncheck == "4" ||
-                        ilsu__2booncheck == "5" || ilsu__2booncheck == "11")  && !ilsu_list.Contains(reader[2].ToString()))
+                    if (!(ilsu_check == "1" || ilsu_check == "4" ||
+                        ilsu_check == "5" || ilsu_check == "11")  && !ilsu_list.Contains(reader[2].ToString()))
                     {
                         ilsu_list.Add(reader[2].ToString());
                     }
@@ -1018,8 +1018,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     gsf.set_firstday(reader[2].ToString(), ref emptyday, availyoil);
                     emptycount = emptyday;
                 }
-                String ilsu__2booncheck = reader[1].ToString();
-                if (ilsu__2booncheck != "9" && ilsu__2booncheck != "19")
+                String ilsu_check = reader[1].ToString();
+                if (ilsu_check != "9" && ilsu_check != "19")
                 {
                     if (changche == "1")
                     {
@@ -1036,17 +1036,17 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 }
                 emptyday++;
 
-                if (!(ilsu__2booncheck == "1" || ilsu__2booncheck == "4" ||
-                        ilsu__2booncheck == "5" || ilsu__2booncheck == "11") && !ilsu_list.Contains(reader[2].ToString()))
+                if (!(ilsu_check == "1" || ilsu_check == "4" ||
+                        ilsu_check == "5" || ilsu_check == "11") && !ilsu_list.Contains(reader[2].ToString()))
                 {
                     ilsu_list.Add(reader[2].ToString());
                 }
                 if (emptyday == ailsu_temok.Length) { break; }
             }
             reader.Close();
-            for (int ixyz = 0; ixyz < emptycount; ixyz++)
+            for (int dx = 0; dx < emptycount; dx++)
             {
-                mf_temo.Replace(ailsu_temok[ixyz], "▒");
+                mf_temo.Replace(ailsu_temok[dx], "▒");
             }
 
             for (int yil = 0; yil < ailsu_seoung.Length; yil++)
@@ -1102,8 +1102,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 emptyday = 0;
                 while (reader.Read())
                 {
-                    String ilsu__2booncheck = reader[1].ToString();
-                    if (ilsu__2booncheck != "9" && ilsu__2booncheck != "19")
+                    String ilsu_check = reader[1].ToString();
+                    if (ilsu_check != "9" && ilsu_check != "19")
                     {
                         if (changche == "1")
                         {
@@ -1120,8 +1120,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     }
                     emptyday++;
 
-                    if (!(ilsu__2booncheck == "1" || ilsu__2booncheck == "4" ||
-                        ilsu__2booncheck == "5" || ilsu__2booncheck == "11") && !ilsu_list.Contains(reader[2].ToString()))
+                    if (!(ilsu_check == "1" || ilsu_check == "4" ||
+                        ilsu_check == "5" || ilsu_check == "11") && !ilsu_list.Contains(reader[2].ToString()))
                     {
                         ilsu_list.Add(reader[2].ToString());
                     }
