@@ -88,10 +88,9 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             int resh1sum = 0;
             int resh2sum = 0;
 
-            string YYEAR = yyear;
             // This is the column of this year's flag in huhangsa; "03" becomes y3. Only events
             // with that column equal to '1' are used.
-            string dbyear = "y" + int.Parse(YYEAR);
+            string dbyear = "y" + int.Parse(yyear);
             String toyoil = "";
             // Unless toyoil is 1, events whose huha is '7' are left out.
             if (IniControl.getIni(".\\sett.ini", "set", "toyoil") != "1")
@@ -169,8 +168,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                     "Where ailsu in ('1', '4', '5', '71') and achasi = '7' and aday <> '토'"
                     + " and asubj <> '' and asubj is not null";
                 comm = new OleDbCommand(query, conn2);
-                int intemp3 = (int)comm.ExecuteScalar();
-                if (intemp3 > 0)
+                intemp = (int)comm.ExecuteScalar();
+                if (intemp > 0)
                 { availyoil = 7; }
             }
             query = "Select count(ano) From year_table " +
@@ -209,9 +208,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                         "Where ailsu in ('1', '4', '5', '71') and achasi in ('1', '2', '3', '4') and aday = '토'"
                         + " and asubj <> '' and asubj is not null";
                     comm = new OleDbCommand(query, conn2);
-                    int intemp2;
-                    intemp2 = (int)comm.ExecuteScalar();
-                    if (intemp2 > 0)
+                    intemp = (int)comm.ExecuteScalar();
+                    if (intemp > 0)
                     {
                         availsunday = 4;
                         if (availyoil == 7) { availsunday = 7; }
@@ -447,7 +445,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 String last_ilsi = ilsi_lines.TrimEnd();
                 h1b.Add(last_ilsi);
                 
-                int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, boxfont);
+                int ilsilines = gsf.get_boxlines(last_ilsi, 130, boxfont);
                 h1resize.Add(ilsilines);
                 
                 // Row height comes from the number of wrapped lines at width 130 in the 7-point
@@ -516,7 +514,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
                 String last_ilsi = ilsi_lines.TrimEnd();
                 h2b.Add(last_ilsi);
                 
-                int ilsilines = gsf.get_boxlines(last_ilsi, (float)130, boxfont);
+                int ilsilines = gsf.get_boxlines(last_ilsi, 130, boxfont);
                 h2resize.Add(ilsilines);
                 
                 if (ilsilines == 1) { resh2line.Add(800); resh2sum += 800; }
@@ -926,7 +924,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             // subjlong holds this grade's subject names, comma separated, at most 12 to match the
             // placeholder arrays. The first entry counts 국, 듣, 읽 and 쓰 together. The last entry
             // counts 창, 자, 동, 봉, 진 and 안.
-            string ih_cod = IniControl.getIni(".\\orid.ini", "subjlong", YYEAR);
+            string ih_cod = IniControl.getIni(".\\orid.ini", "subjlong", yyear);
             string[] ih_text = ih_cod.Split(',');
 
             //학년별 과목 template 셋팅
@@ -934,8 +932,8 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             string filetail2 = "3sisu12_2";
             // Grades 3-4 and 5-6 have their own summary templates; any other value uses the 1-2
             // ones.
-            if (YYEAR == "3" || YYEAR == "4") { filetail1 = "3sisu34_1"; filetail2 = "3sisu34_2"; }
-            else if (YYEAR == "5" || YYEAR == "6") { filetail1 = "3sisu56_1"; filetail2 = "3sisu56_2"; }
+            if (yyear == "3" || yyear == "4") { filetail1 = "3sisu34_1"; filetail2 = "3sisu34_2"; }
+            else if (yyear == "5" || yyear == "6") { filetail1 = "3sisu56_1"; filetail2 = "3sisu56_2"; }
 
             mf_temo.Remove(0, mf_temo.Length);
             mf_temo.Append(gsf.get_fromfile(ilsu_loow + filetail1));
@@ -1213,8 +1211,7 @@ namespace dravalio.schoolmaster.hf_save_yeartable
             mf_temo.Replace("レ총계", "총 계");
             mf_temo.Replace("レ총1", siel.ToString());
             // gae + siel is the year total of all counted hours.
-            int tot2n = gae + siel;
-            mf_temo.Replace("レ총2", tot2n.ToString());
+            mf_temo.Replace("レ총2", (gae + siel).ToString());
             mf_temo.Replace("レ로에", logcount.ToString());
             mf_temo.Replace("ColSpan=\"34\"", "ColSpan=\"" + total_num + "\"");
             strA2.Append(mf_temo);
